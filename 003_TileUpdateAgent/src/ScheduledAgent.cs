@@ -7,7 +7,6 @@ using Microsoft.Phone.Tasks;
 
 using System.Resources;
 
-using Microsoft.Devices;
 
 namespace TileUpdateAgent
 {

@@ -2,10 +2,8 @@ using System;
 using System.Reactive.Linq;
 using System.Reactive;
 using System.Reactive.Subjects;
-using Core.Repositories.WallhavenCrawler;
 using Core;
 using Client.ViewModels;
-using Microsoft.Phone.Net.NetworkInformation;
 using Core.Services;
 
 namespace Client.Services
