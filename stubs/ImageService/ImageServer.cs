@@ -16,6 +16,7 @@ using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 namespace ImageService
@@ -54,6 +55,11 @@ namespace ImageService
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             server.Address = new Uri(address);
             return server;
+        }
+
+        public Task WaitForShutdownAsync()
+        {
+            return _app.WaitForShutdownAsync();
         }
 
         public async ValueTask DisposeAsync()

@@ -1,7 +1,6 @@
 // Starts the daily-image service stand-in alone: dotnet run -- [url], by default
 // http://127.0.0.1:5080. Point the client's web proxy at it.
 using System;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace ImageService
@@ -13,10 +12,8 @@ namespace ImageService
             var server = await ImageServer.StartAsync(args.Length > 0 ? args[0] : "http://127.0.0.1:5080");
             Console.WriteLine("Image service stand-in listening on {0}", server.Address);
 
-            var stop = new TaskCompletionSource<object>();
-            Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.TrySetResult(null); };
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => stop.TrySetResult(null);
-            await stop.Task;
+            // Ctrl+C or SIGTERM stops it.
+            await server.WaitForShutdownAsync();
             await server.DisposeAsync();
         }
     }
