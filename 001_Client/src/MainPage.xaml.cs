@@ -10,6 +10,7 @@ using Client.ViewModels;
 using Client.Views;
 using GalaSoft.MvvmLight.Messaging;
 using Core;
+using Core.Reactive;
 using Core.Services;
 using Core.Tasks;
 using Microsoft.Phone.Controls;
@@ -39,10 +40,16 @@ namespace Client
         /// </summary>
         bool _navigatedAway;
         IApplicationBarMenuItem _settingsMenu;
+        IApplicationBarMenuItem _aboutMenu;
 
         public MainPage()
         {
             InitializeComponent();
+
+            // The Loading state shows the Progress text while any list downloads.
+            ((MainViewModel)DataContext).OnPropertyChanged(
+                MainViewModel.IsLoadingPropertyName,
+                model => VisualStateManager.GoToState(this, model.IsLoading ? "Loading" : "Normal", true));
 
             Loaded += OnLoaded;
         }
@@ -57,6 +64,8 @@ namespace Client
 
             _settingsMenu = ApplicationBarEx.CreateMenuItem(ApplicationBar, "设置");
             _settingsMenu.Click += NavigateToSettings;
+            _aboutMenu = ApplicationBarEx.CreateMenuItem(ApplicationBar, "关于");
+            _aboutMenu.Click += NavigateToAbout;
 
             // If the user is asked to send an error log, the first pivot load is put off until
             // navigation returns here.
@@ -146,6 +155,11 @@ namespace Client
         static void NavigateToSettings(object sender, EventArgs e)
         {
             Messenger.Default.Send(new NavigateTo(NavigationUriBuilder.Settings()));
+        }
+
+        static void NavigateToAbout(object sender, EventArgs e)
+        {
+            Messenger.Default.Send(new NavigateTo(NavigationUriBuilder.About()));
         }
 
         void OnApplicationBarStateChanged(object sender, ApplicationBarStateChangedEventArgs e)

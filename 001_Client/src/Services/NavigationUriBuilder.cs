@@ -9,6 +9,11 @@ namespace Client.Services
             return BuildUri("/Views/SettingsView.xaml");
         }
 
+        public static Uri About()
+        {
+            return BuildUri("/Views/AboutView.xaml");
+        }
+
         /// <summary>
         /// Relative URIs resolve against the app package, as the navigation frame expects.
         /// </summary>

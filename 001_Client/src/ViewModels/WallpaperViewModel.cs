@@ -143,8 +143,9 @@ namespace Client.ViewModels
 
         private void OnSwipedToNext()
         {
-            // Swiping to next moves toward index 0. The index is clamped at that end.
-            _imageIndex = Math.Max(0, _imageIndex - 1);
+            // Swiping to next moves to NextImage, toward the end of the list. The index is clamped
+            // at the last group.
+            _imageIndex = Math.Min(_allWallpapers.Count - 1, _imageIndex + 1);
             UpdateImages();
 
             SetDescription(_allWallpapers[_imageIndex].Wallpapers[0]);
@@ -152,9 +153,9 @@ namespace Client.ViewModels
 
         private void OnSwipedToPrevious()
         {
-            // Swiping to previous moves toward the end of the list. The index is clamped at the
-            // last group.
-            _imageIndex = Math.Min(_allWallpapers.Count - 1, _imageIndex + 1);
+            // Swiping to previous moves to PreviousImage, toward index 0. The index is clamped at
+            // that end.
+            _imageIndex = Math.Max(0, _imageIndex - 1);
             UpdateImages();
 
             SetDescription(_allWallpapers[_imageIndex].Wallpapers[0]);

@@ -90,8 +90,9 @@ namespace Client.Views
         void UpdateLiveTileSettingsVisibility()
         {
             bool isChecked = DisplayLiveTileImage.IsChecked ?? false;
-            // The warning shows only when the option is on and the device can't run the agent.
-            bool agentNotAvailable = isChecked && LowMemoryHelper.IsLowMemoryDevice;
+            // The warning shows only when the option is on and the agent can't run: the device
+            // can't run it, or the phone refused to schedule it at launch.
+            bool agentNotAvailable = isChecked && (LowMemoryHelper.IsLowMemoryDevice || TransientStorage.Instance.TileAgentWasDisabledOnLaunch);
             Visibility settingsVisibility = isChecked ? Visibility.Visible : Visibility.Collapsed;
 
             TileRegionPicker.Visibility = settingsVisibility;
