@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO.IsolatedStorage;
 using System.Net;
 using System.Threading.Tasks;
@@ -61,11 +62,16 @@ namespace Tests
         }
 
         /// <summary>
-        /// Answers message boxes as the person at the phone would, until the result is disposed.
+        /// Answers message boxes as the person at the phone would, noting the texts asked, until
+        /// the result is disposed.
         /// </summary>
-        public static IDisposable Answer(MessageBoxResult answer)
+        public static IDisposable Answer(MessageBoxResult answer, List<string> asked = null)
         {
-            MessageBox.Responder = (text, caption, button) => answer;
+            MessageBox.Responder = (text, caption, button) =>
+            {
+                if (asked != null) asked.Add(text);
+                return answer;
+            };
             return new Restore(() => MessageBox.Responder = null);
         }
 

@@ -46,11 +46,6 @@ namespace Client
         {
             InitializeComponent();
 
-            // The Loading state shows the Progress text while any list downloads.
-            ((MainViewModel)DataContext).OnPropertyChanged(
-                MainViewModel.IsLoadingPropertyName,
-                model => VisualStateManager.GoToState(this, model.IsLoading ? "Loading" : "Normal", true));
-
             Loaded += OnLoaded;
         }
 
@@ -61,6 +56,11 @@ namespace Client
             Loaded -= OnLoaded;
             
             Messenger.Default.Register<OpenWallpaperView>(this, OnOpenWallpaperView);
+
+            // The Loading state shows the Progress text while any list downloads.
+            ((MainViewModel)DataContext).OnPropertyChanged(
+                MainViewModel.IsLoadingPropertyName,
+                model => VisualStateManager.GoToState(this, model.IsLoading ? "Loading" : "Normal", true));
 
             _settingsMenu = ApplicationBarEx.CreateMenuItem(ApplicationBar, "设置");
             _settingsMenu.Click += NavigateToSettings;
@@ -77,8 +77,10 @@ namespace Client
             DisplayFirstLaunchTipIfRequired();
 
             // At most one of the rate and buy reminders is shown per launch; the buy reminder is
-            // tried only when the rate reminder showed nothing.
-            if (!DisplayRateReminderIfRequired())
+            // tried only when the rate reminder showed nothing. A dismissed rate reminder returns
+            // false but moves its threshold.
+            int? nextRateRemindAt = _settingsService.Settings.RateReminder.NextRateRemindAt;
+            if (!DisplayRateReminderIfRequired() && _settingsService.Settings.RateReminder.NextRateRemindAt == nextRateRemindAt)
             {
                 DisplayBuyReminderIfRequired();
             }

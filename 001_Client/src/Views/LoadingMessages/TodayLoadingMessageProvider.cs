@@ -18,11 +18,11 @@ namespace Client.Views.LoadingMessages
             // Each item pairs one entry with the next, so an entry's window runs from its own
             // start up to the next entry's start.
             var items = _messages.Pairwise().ToArray();
-            // Outside every window (before 01:00, or from the start of the last entry onward) no
-            // pair matches, and the first entry's list is used instead.
-            var result = items.FirstOrDefault(x => x.Item1.Item1 <= offset && offset < x.Item2.Item1) ?? items[0];
+            var result = items.FirstOrDefault(x => x.Item1.Item1 <= offset && offset < x.Item2.Item1);
 
-            var messages = result.Item1.Item2;
+            // Outside every pair (before 01:00, or from the start of the last entry onward) it is
+            // the last entry's window, which runs past midnight up to the first entry's start.
+            var messages = result != null ? result.Item1.Item2 : _messages[_messages.Length - 1].Item2;
             // Next's upper bound is exclusive, so any index in the array can be picked. A message
             // listed twice is twice as likely to be shown.
             return messages[_random.Next(messages.Length)];
