@@ -61,7 +61,6 @@ namespace Microsoft.Phone.Tasks
     public enum MarketplaceContentType
     {
         Applications = 1,
-        Music = 2,
     }
 
     public class MarketplaceDetailTask

@@ -119,19 +119,6 @@ namespace Microsoft.Phone.Shell
         }
     }
 
-    public class ApplicationBar : IApplicationBar
-    {
-        public double Opacity { get; set; }
-        public IList Buttons { get; private set; }
-        public IList MenuItems { get; private set; }
-
-        public ApplicationBar()
-        {
-            Buttons = new List<object>();
-            MenuItems = new List<object>();
-        }
-    }
-
     public class ApplicationBarStateChangedEventArgs : EventArgs
     {
         public bool IsMenuVisible { get; private set; }

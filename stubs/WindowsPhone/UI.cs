@@ -103,11 +103,9 @@ namespace System.Windows
 
     public class Duration
     {
-        public TimeSpan TimeSpan { get; private set; }
-
         public static implicit operator Duration(TimeSpan timeSpan)
         {
-            return new Duration { TimeSpan = timeSpan };
+            return new Duration();
         }
     }
 
