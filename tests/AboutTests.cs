@@ -5,9 +5,11 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Data;
+using System.Windows.Media.Imaging;
 using Client;
 using Client.Converters;
 using Client.Views.LoadingMessages;
+using Core.Wallpapers;
 using Microsoft.Phone.Tasks;
 using Xunit;
 
@@ -57,12 +59,18 @@ namespace Tests
         }
 
         [Fact]
-        public void Converters_show_country_names_days_and_visibility_with_their_fallbacks()
+        public void Converters_show_country_names_days_flags_and_visibility_with_their_fallbacks()
         {
             IValueConverter country = new CountryNameConverter();
             Assert.Equal("Deutschland", country.Convert("de-DE", typeof(string), null, null));
             Assert.Equal("United States", country.Convert("en-US", typeof(string), null, null));
             Assert.Equal("3天前", new DayOffsetConverter().Convert(3, typeof(string), null, null));
+
+            IValueConverter flag = new MarketFlagConverter();
+            var image = Assert.IsType<BitmapImage>(flag.Convert(new Market("ja-JP"), typeof(object), null, null));
+            Assert.Equal("/Images/Flags/ja-JP.png", image.UriSource.OriginalString);
+            Assert.True(File.Exists(Path.Combine(AppContext.BaseDirectory, "Images", "Flags", "ja-JP.png")));
+            Assert.Null(flag.Convert(new Market("ko-KR"), typeof(object), null, null));
 
             IValueConverter visible = new BooleanToVisibilityConverter();
             IValueConverter inverse = new InverseBooleanToVisibilityConverter();
