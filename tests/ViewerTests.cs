@@ -48,21 +48,23 @@ namespace Tests
                 Action<int> shows = i =>
                 {
                     Assert.Same(groups[i].Image, viewer.Image);
-                    Assert.Same(i > 0 ? groups[i - 1].Image : null, viewer.PreviousImage);
-                    Assert.Same(i < groups.Count - 1 ? groups[i + 1].Image : null, viewer.NextImage);
+                    // The neighbour brought in by a swipe is the group the swipe moves to: next
+                    // toward index 0, previous toward the end.
+                    Assert.Same(i < groups.Count - 1 ? groups[i + 1].Image : null, viewer.PreviousImage);
+                    Assert.Same(i > 0 ? groups[i - 1].Image : null, viewer.NextImage);
                     Assert.Equal(groups[i].Items[0].Credit, viewer.Description);
                 };
                 shows(1);
 
-                viewer.SwipedToNextCommand.Execute(null);
-                shows(2);
-                viewer.SwipedToNextCommand.Execute(null);
-                viewer.SwipedToNextCommand.Execute(null);
-                shows(3);
-
                 viewer.SwipedToPreviousCommand.Execute(null);
                 shows(2);
-                for (int i = 0; i < 3; i++) viewer.SwipedToPreviousCommand.Execute(null);
+                viewer.SwipedToPreviousCommand.Execute(null);
+                viewer.SwipedToPreviousCommand.Execute(null);
+                shows(3);
+
+                viewer.SwipedToNextCommand.Execute(null);
+                shows(2);
+                for (int i = 0; i < 3; i++) viewer.SwipedToNextCommand.Execute(null);
                 shows(0);
             }
             finally

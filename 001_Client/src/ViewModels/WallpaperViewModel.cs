@@ -135,17 +135,17 @@ namespace Client.ViewModels
         {
             Image = _allWallpapers[_imageIndex].Image;
 
-            // At either end of the list, the neighbour is null.
-            PreviousImage = _imageIndex > 0 ? _allWallpapers[_imageIndex - 1].Image : null;
+            // Next lies toward index 0 and previous toward the end, as the swipes move. At either
+            // end of the list, the neighbour is null.
+            PreviousImage = _imageIndex < _allWallpapers.Count - 1 ? _allWallpapers[_imageIndex + 1].Image : null;
 
-            NextImage = _imageIndex < _allWallpapers.Count - 1 ? _allWallpapers[_imageIndex + 1].Image : null;
+            NextImage = _imageIndex > 0 ? _allWallpapers[_imageIndex - 1].Image : null;
         }
 
         private void OnSwipedToNext()
         {
-            // Swiping to next moves to NextImage, toward the end of the list. The index is clamped
-            // at the last group.
-            _imageIndex = Math.Min(_allWallpapers.Count - 1, _imageIndex + 1);
+            // Swiping to next moves toward index 0. The index is clamped at that end.
+            _imageIndex = Math.Max(0, _imageIndex - 1);
             UpdateImages();
 
             SetDescription(_allWallpapers[_imageIndex].Wallpapers[0]);
@@ -153,9 +153,9 @@ namespace Client.ViewModels
 
         private void OnSwipedToPrevious()
         {
-            // Swiping to previous moves to PreviousImage, toward index 0. The index is clamped at
-            // that end.
-            _imageIndex = Math.Max(0, _imageIndex - 1);
+            // Swiping to previous moves toward the end of the list. The index is clamped at the
+            // last group.
+            _imageIndex = Math.Min(_allWallpapers.Count - 1, _imageIndex + 1);
             UpdateImages();
 
             SetDescription(_allWallpapers[_imageIndex].Wallpapers[0]);
