@@ -87,6 +87,7 @@ namespace Tests
             foreach (var list in main.Older.Items)
             {
                 Assert.Equal(ExpectedGroups(list.DayOffset), Groups(list));
+                Assert.All(list.Groups.SelectMany(g => g.Items), w => Assert.Equal(DateTime.Today.AddDays(-list.DayOffset), w.Date));
             }
         }
 

@@ -174,6 +174,7 @@ namespace Client.Controls
             double horizontalAbsoluteDrag = Math.Abs(e.HorizontalChange);
             if (horizontalAbsoluteDrag <= MinimalRequiredDragOffset)
             {
+                ReturnImageToInitialPosition();
                 return;
             }
 
@@ -286,8 +287,13 @@ namespace Client.Controls
 
         private void SlideToLast()
         {
-            var storyboard = CreateSlideStoryboard(0);
-            storyboard.Begin();
+            if (_lastSlideStoryboard != null)
+            {
+                _lastSlideStoryboard.Stop();
+            }
+
+            _lastSlideStoryboard = CreateSlideStoryboard(0);
+            _lastSlideStoryboard.Begin();
         }
 
         private bool NeedFixFirst(TranslateTransform contentTransform)
@@ -297,8 +303,13 @@ namespace Client.Controls
 
         private void SlideToFirst()
         {
-            var storyboard = CreateSlideStoryboard(-_itemWidth);
-            storyboard.Begin();
+            if (_lastSlideStoryboard != null)
+            {
+                _lastSlideStoryboard.Stop();
+            }
+
+            _lastSlideStoryboard = CreateSlideStoryboard(-_itemWidth);
+            _lastSlideStoryboard.Begin();
         }
 
         private Storyboard CreateSlideStoryboard(double targetOffset)

@@ -143,11 +143,14 @@ namespace Client.Logging
 
             if (aggregate != null)
             {
-                // Every branch appends to the same builder and returns its full text, so the
-                // joined result repeats earlier text; only the string for the deepest path is
-                // complete.
-                return string.Join(Environment.NewLine, aggregate.InnerExceptions.Select(
-                    inner => UnwrapExceptionTextLoop(sb, level + 1, inner)));
+                // Every branch appends to the same builder, so its text is taken once, after the
+                // last branch.
+                foreach (var inner in aggregate.InnerExceptions)
+                {
+                    UnwrapExceptionTextLoop(sb, level + 1, inner);
+                }
+
+                return sb.ToString();
             }
 
             return UnwrapExceptionTextLoop(sb, level + 1, e.InnerException);

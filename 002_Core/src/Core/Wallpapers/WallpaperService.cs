@@ -49,23 +49,27 @@ namespace Core.Wallpapers
                     conversion: handler => new OpenReadCompletedEventHandler((s, e) => handler(s, e)),
                     subscribe: x => client.OpenReadCompleted += x,
                     unsubscribe: x => client.OpenReadCompleted -= x,
-                    getResult: x => ParseWallpaperResponse(x.Result, client.ResponseHeaders, DateTime.Today, x.UserState as Market),
+                    getResult: x => ParseWallpaperResponse(x.Result, client.ResponseHeaders, DateTime.Today.AddDays(-dayOffset), x.UserState as Market),
                     getException: x => x.Error,
                     getIsCancelled: x => x.Cancelled);
         }
 
         /// <summary>
-        /// dateTime is supplied by the caller, which passes the local current date.
+        /// dateTime is supplied by the caller, which passes the local date of the requested day.
         /// </summary>
         private Wallpaper ParseWallpaperResponse(Stream imageStream, WebHeaderCollection responseHeaders, DateTime dateTime, Market market)
         {
             var eTag = TryDecodeHeader(responseHeaders["ETag"]);
             var bitmapImage = GetCachedImage(eTag);
-            // On a cache hit the downloaded stream is never read.
+            // On a cache hit the downloaded stream is closed unread.
             if(bitmapImage == null)
             {
                 bitmapImage = GetImageFromStream(imageStream);
                 CacheImage(eTag, bitmapImage);
+            }
+            else
+            {
+                imageStream.Close();
             }
 
             var credit = TryDecodeHeader(responseHeaders["Image-Info-Credit"]);
