@@ -1,5 +1,4 @@
 using System.IO;
-using Core.Services;
 
 namespace Core.Services
 {
@@ -12,7 +11,7 @@ namespace Core.Services
         public static Settings ReadSettings(BinaryReader reader)
         {
             var displayImageAtTheFrontTile = reader.ReadBoolean();
-            var tileScreenRegion = reader.ReadString();
+            var tileImageRegion = reader.ReadString();
             var launchCount = reader.ReadInt32();
             var showImageInfoByDefault = reader.ReadBoolean();
 
@@ -30,7 +29,7 @@ namespace Core.Services
                                                         userOpenedFullVersionAd,
                                                         hasBuyRemindAtValue ? new int?(nextBuyRemindAt) : null);
             
-            return new Settings(rateReminder, tileScreenRegion)
+            return new Settings(rateReminder, tileImageRegion)
                    {
                        DisplayImageAtTheFrontTile = displayImageAtTheFrontTile,
                        LaunchCount = launchCount,
@@ -40,12 +39,12 @@ namespace Core.Services
 
         /// <summary>
         /// The version 1 layout ends after the rate-reminder fields. The buy-reminder fields get
-        /// defaults: ad not opened, and 7, the same as DefaultBuyRemindAt.
+        /// defaults: ad not opened, and DefaultBuyRemindAt.
         /// </summary>
         public static Settings MigrateFromVersion1(BinaryReader reader)
         {
             var displayImageAtTheFrontTile = reader.ReadBoolean();
-            var tileScreenRegion = reader.ReadString();
+            var tileImageRegion = reader.ReadString();
             var launchCount = reader.ReadInt32();
             var showImageInfoByDefault = reader.ReadBoolean();
 
@@ -55,8 +54,8 @@ namespace Core.Services
             var nextRateRemindAt = reader.ReadInt32();
 
             // Once these settings are saved, the file is rewritten in the version 2 layout.
-            var rateReminder = new RateReminderSettings(userRatedApp, hasNextRateValue ? new int?(nextRateRemindAt) : null, false, nextBuyRemindAt: 7);
-            return new Settings(rateReminder, tileScreenRegion)
+            var rateReminder = new RateReminderSettings(userRatedApp, hasNextRateValue ? new int?(nextRateRemindAt) : null, false, RateReminderSettings.DefaultBuyRemindAt);
+            return new Settings(rateReminder, tileImageRegion)
                    {
                        DisplayImageAtTheFrontTile = displayImageAtTheFrontTile,
                        LaunchCount = launchCount,
