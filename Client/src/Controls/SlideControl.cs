@@ -37,44 +37,40 @@ namespace Client.Controls
         private bool _isToNext;
         private double _totalDrag;
 
-        /// <summary>
-        /// Registered under the name "PreviousContent", which differs from the field name; bindings
-        /// use the registered name.
-        /// </summary>
-        public static readonly DependencyProperty LeftContentProperty = DependencyProperty.Register(
+        public static readonly DependencyProperty PreviousContentProperty = DependencyProperty.Register(
             "PreviousContent",
             typeof(object),
             typeof(SlideControl),
-            new PropertyMetadata((PropertyChangedCallback)null));
+            new PropertyMetadata(null));
 
-        public static readonly DependencyProperty RightContentProperty = DependencyProperty.Register(
+        public static readonly DependencyProperty NextContentProperty = DependencyProperty.Register(
             "NextContent",
             typeof(object),
             typeof(SlideControl),
-            new PropertyMetadata((PropertyChangedCallback)null));
+            new PropertyMetadata(null));
 
         public static readonly DependencyProperty SwipedToPreviousCommandProperty = DependencyProperty.Register(
             "SwipedToPreviousCommand",
             typeof(ICommand),
             typeof(SlideControl),
-            new PropertyMetadata((object)null));
+            new PropertyMetadata(null));
 
         public static readonly DependencyProperty SwipedToNextCommandProperty = DependencyProperty.Register(
             "SwipedToNextCommand",
             typeof(ICommand),
             typeof(SlideControl),
-            new PropertyMetadata((object)null));
+            new PropertyMetadata(null));
 
         public object PreviousContent
         {
-            get { return GetValue(LeftContentProperty); }
-            set { SetValue(LeftContentProperty, value); }
+            get { return GetValue(PreviousContentProperty); }
+            set { SetValue(PreviousContentProperty, value); }
         }
 
         public object NextContent
         {
-            get { return GetValue(RightContentProperty); }
-            set { SetValue(RightContentProperty, value); }
+            get { return GetValue(NextContentProperty); }
+            set { SetValue(NextContentProperty, value); }
         }
 
         public ICommand SwipedToPreviousCommand
@@ -178,7 +174,7 @@ namespace Client.Controls
                 return;
             }
 
-            var contentTransform = ((TranslateTransform)_contentPresenter.RenderTransform);
+            var contentTransform = (TranslateTransform)_contentPresenter.RenderTransform;
 
             // Overshoot toward an end with no neighbour is fixed before the swipe threshold is
             // checked.
