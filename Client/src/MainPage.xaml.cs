@@ -216,7 +216,7 @@ namespace Client
         /// <summary>
         /// Each open gets a new view model, and its own Save menu item bound to that model.
         /// </summary>
-        void OnOpenWallpaperView(OpenWallpaperView obj)
+        void OnOpenWallpaperView(OpenWallpaperView message)
         {
             var viewModel = new WallpaperViewModel();
             IApplicationBarMenuItem saveImageMenu = ApplicationBarEx.CreateMenuItem("保存");

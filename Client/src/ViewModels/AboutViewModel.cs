@@ -142,8 +142,8 @@ namespace Client.ViewModels
 
         private static string GetAppVersion()
         {
-            var assemblyName = Assembly.GetExecutingAssembly();
-            var fullName = assemblyName.FullName;
+            var assembly = Assembly.GetExecutingAssembly();
+            var fullName = assembly.FullName;
             var data = fullName.Split(',');
             if (data.Length >= 2)
             {

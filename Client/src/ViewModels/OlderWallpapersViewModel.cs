@@ -42,7 +42,7 @@ namespace Client.ViewModels
             foreach (DailyWallpaperListViewModel item in Items)
             {
                 item.OnImageAdded(NotifyImageAdded);
-                item.OnIsDownloadingChanged(NotifyIsDownloadedChanged);
+                item.OnIsDownloadingChanged(NotifyIsDownloadingChanged);
             }
         }
 
@@ -71,14 +71,14 @@ namespace Client.ViewModels
         /// Each child's downloading change is passed on as is, so one child finishing does not mean
         /// the others have.
         /// </summary>
-        void NotifyIsDownloadedChanged(bool obj)
+        void NotifyIsDownloadingChanged(bool isDownloading)
         {
-            _isDownloadingChangedSubject.OnNext(obj);
+            _isDownloadingChangedSubject.OnNext(isDownloading);
         }
 
-        void NotifyImageAdded(Wallpaper obj)
+        void NotifyImageAdded(Wallpaper wallpaper)
         {
-            _imageAddedSubject.OnNext(obj);
+            _imageAddedSubject.OnNext(wallpaper);
         }
     }
 }

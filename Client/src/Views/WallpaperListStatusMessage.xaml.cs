@@ -99,7 +99,7 @@ namespace Client.Views
             }
         }
 
-        private void OnImageAdded(Wallpaper obj)
+        private void OnImageAdded(Wallpaper wallpaper)
         {
             var currentImageCount = StatusProvider.ImageCount;
             var currentTimeSpent = DateTime.Now - _startedLoadingAt;
