@@ -93,11 +93,11 @@ namespace Client.Logging
             IsolatedStorageHelper.Delete(ErrorFileName);
         }
 
-        private static void SaveAction(string arg1, Stream arg2)
+        private static void SaveAction(string text, Stream stream)
         {
-            using (var writer = new StreamWriter(arg2))
+            using (var writer = new StreamWriter(stream))
             {
-                writer.Write(arg1);
+                writer.Write(text);
             }
         }
 
@@ -168,10 +168,8 @@ namespace Client.Logging
 
                 if (memoryTarget != null)
                 {
-                    var res = memoryTarget.Logs.Aggregate(new StringBuilder(),
+                    return memoryTarget.Logs.Aggregate(new StringBuilder(),
                         (acc, x) => acc.AppendLine(x)).ToString();
-
-                    return res;
                 }
             }
             catch (Exception)
