@@ -1,29 +1,6 @@
-using Client.Converters;
 using System.Collections.Generic;
-using Microsoft.Phone.Controls;
-using System.Reactive.Subjects;
-using System.Reactive.Concurrency;
-using System.Reactive;
-using System.Reactive.Linq;
-using System.Windows;
-using System.Net.NetworkInformation;
-using Client.Services;
-using Core.Services;
-using GalaSoft.MvvmLight.Command;
-using GalaSoft.MvvmLight;
-using Microsoft.Phone.Tasks;
-using GalaSoft.MvvmLight.Messaging;
-using System.Linq.Expressions;
-using System.Reactive.Threading.Tasks;
-using Client.Messages;
 using Core;
-using System.Windows.Resources;
-using System.IO.IsolatedStorage;
-using System.Windows.Threading;
-using Microsoft.Phone.Info;
-using NLog;
-using Client.Logging;
-using System.Windows.Controls;
+using Core.Services;
 
 namespace Client.ViewModels
 {
