@@ -77,13 +77,12 @@ namespace Core.Wallpapers
             // collection.
             var tips = responseHeaders.AllKeys.Where(x => x.StartsWith("Image-Info-Hotspot-"));
 
-            var wallpaper = new Wallpaper(bitmapImage,
-                                          market,
-                                          dateTime,
-                                          credit,
-                                          tips.Select(x => TryDecodeHeader(responseHeaders[x])).ToArray(),
-                                          eTag);
-            return wallpaper;
+            return new Wallpaper(bitmapImage,
+                                 market,
+                                 dateTime,
+                                 credit,
+                                 tips.Select(x => TryDecodeHeader(responseHeaders[x])).ToArray(),
+                                 eTag);
         }
 
         private BitmapImage GetCachedImage(string etag)
