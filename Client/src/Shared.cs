@@ -9,7 +9,7 @@ namespace Client
         public static string ErrorReportEmailSubject = "Papercut for Windows Phone feeback";
 
         /// <summary>
-        /// Marketplace product id opened by AboutViewModel's Buy command.
+        /// Marketplace product id opened by AboutViewModel's Buy command and the buy reminder.
         /// </summary>
         public static string PaidVersionId = "00000000-0000-0000-0000-000000000000";
     }

@@ -60,7 +60,7 @@ namespace Client.Services
                             () =>
                             new Microsoft.Phone.Tasks.MarketplaceDetailTask
                                 {
-                                    ContentIdentifier = "00000000-0000-0000-0000-000000000000",
+                                    ContentIdentifier = Shared.PaidVersionId,
                                     ContentType = Microsoft.Phone.Tasks.MarketplaceContentType.Applications
                                 }.Show());
 
